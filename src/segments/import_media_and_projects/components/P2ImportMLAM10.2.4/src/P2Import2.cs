@@ -114,8 +114,8 @@ namespace P2Import2
 				LogMessageAndThrowException(err);
 			}
 
-			m_P2XmlSourceBin = m_sourceBin + "\\CONTENTS\\CLIP";
-			m_P2AVCLIPSourceBin = m_sourceBin + "\\CONTENTS\\AVCLIP";
+			m_P2XmlSourceBin = Path.Combine(m_sourceBin, "CONTENTS", "CLIP");
+			m_P2AVCLIPSourceBin = Path.Combine(m_sourceBin, "CONTENTS", "AVCLIP");
 			LogMessage(EntryPtMsgType.enumLMT_Commentary, String.Format("The source directory for P2 xml files is {0}", m_P2XmlSourceBin));
 			try
 			{
@@ -230,11 +230,11 @@ namespace P2Import2
 				String mediaFile;
 				if (isLongGOP)
 				{
-					mediaFile = String.Format("{0}\\{1}.MXF", m_P2AVCLIPSourceBin, P2ClipName);
+					mediaFile = Path.Combine(m_P2AVCLIPSourceBin, String.Format("{0}.MXF", P2ClipName));
 				}
 				else
 				{
-					mediaFile = String.Format("{0}\\CONTENTS\\VIDEO\\{1}.MXF", m_sourceBin, P2ClipName);
+					mediaFile = Path.Combine(m_sourceBin, "CONTENTS", "VIDEO", String.Format("{0}.MXF", P2ClipName));
 				}
 
                 try
@@ -269,7 +269,7 @@ namespace P2Import2
 
 				if (isLongGOP)
 				{
-					String mxfPath = String.Format("{0}\\{1}.MXF", m_P2AVCLIPSourceBin, P2ClipName);
+					String mxfPath = Path.Combine(m_P2AVCLIPSourceBin, String.Format("{0}.MXF", P2ClipName));
 					uri = String.Format("{0}/mxfFile/{1}", uriScheme, mxfPath);
 				}
 				else
@@ -468,7 +468,7 @@ namespace P2Import2
 		private void DeleteDoneFiles(String P2ClipName, bool isLongGOP)
 		{
 			// delete the xml file
-			String xmlFilePath = String.Format("{0}\\{1}.XML", m_P2XmlSourceBin, P2ClipName);
+			String xmlFilePath = Path.Combine(m_P2XmlSourceBin, String.Format("{0}.XML", P2ClipName));
 			try 
 			{
 				File.Delete(xmlFilePath);
@@ -483,11 +483,11 @@ namespace P2Import2
 			String videoFilePath;
 			if (isLongGOP)
 			{
-				videoFilePath = String.Format("{0}\\{1}.MXF", m_P2AVCLIPSourceBin, P2ClipName);
+				videoFilePath = Path.Combine(m_P2AVCLIPSourceBin, String.Format("{0}.MXF", P2ClipName));
 			}
 			else
 			{
-				videoFilePath = String.Format("{0}\\CONTENTS\\VIDEO\\{1}.MXF", m_sourceBin, P2ClipName);
+				videoFilePath = Path.Combine(m_sourceBin, "CONTENTS", "VIDEO", String.Format("{0}.MXF", P2ClipName));
 			}
 			try 
 			{
@@ -500,7 +500,7 @@ namespace P2Import2
 			}
 
 			// delete the icon file
-			String iconFilePath = String.Format("{0}\\CONTENTS\\ICON\\{1}.BMP", m_sourceBin, P2ClipName);
+			String iconFilePath = Path.Combine(m_sourceBin, "CONTENTS", "ICON", String.Format("{0}.BMP", P2ClipName));
 			try 
 			{
 				File.Delete(iconFilePath);
@@ -516,7 +516,7 @@ namespace P2Import2
 			{
 				for (int i = 0; i < 32; i++)
 				{
-					String audioFilePath = String.Format("{0}\\CONTENTS\\AUDIO\\{1}{2:D2}.MXF", m_sourceBin, P2ClipName, i);
+					String audioFilePath = Path.Combine(m_sourceBin, "CONTENTS", "AUDIO", String.Format("{0}{1:D2}.MXF", P2ClipName, i));
                     if (!File.Exists(audioFilePath))
                     {
                         break;
