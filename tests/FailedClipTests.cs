@@ -6,11 +6,13 @@ namespace P2Import2.Tests
 {
 	public class FailedClipTests
 	{
-		[Fact]
-		public void XmlThatIsNoClipIsRenamedToFailed()
+		[Theory]
+		[InlineData("<Other/>")]
+		[InlineData("<P2Main><ClipContent>")]
+		public void XmlThatIsNoClipIsRenamedToFailed(String xml)
 		{
 			Card card = new Card(false);
-			card.Write("CLIP/0001AB.XML", "<Other/>");
+			card.Write("CLIP/0001AB.XML", xml);
 
 			Assert.Throws<Exception>(() => card.Import.FindNewP2Files());
 

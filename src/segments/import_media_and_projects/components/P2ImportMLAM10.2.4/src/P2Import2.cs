@@ -393,7 +393,14 @@ namespace P2Import2
 			nsmgr.AddNamespace("ns", "urn:schemas-Professional-Plug-in:P2:ClipMetadata:LongG:v1.0");
 			
 			StreamReader reader = new StreamReader(fileName);
-			doc.LoadXml(reader.ReadToEnd());
+			try
+			{
+				doc.LoadXml(reader.ReadToEnd());
+			}
+			catch (XmlException)
+			{
+				// An XML that cannot be parsed leaves the document empty: below it is renamed as no valid P2 XML.
+			}
 			reader.Close();
 
 			isLongGOP = true;
