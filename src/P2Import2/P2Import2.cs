@@ -262,7 +262,7 @@ namespace P2Import2
 		{
 			String uri = "";
 			String destUri = "";
-			String uriScheme = "localhost";
+			String uriHost = "localhost";
 			try
 			{
 				LogMessage(EntryPtMsgType.enumLMT_Warning, String.Format("Processing XML File {0}.", xmlFileName));
@@ -270,15 +270,15 @@ namespace P2Import2
 				if (isLongGOP)
 				{
 					String mxfPath = Path.Combine(m_P2AVCLIPSourceBin, String.Format("{0}.MXF", P2ClipName));
-					uri = String.Format("{0}/mxfFile/{1}", uriScheme, mxfPath);
+					uri = String.Format("{0}/mxfFile/{1}", uriHost, mxfPath);
 				}
 				else
 				{
-					uri = String.Format("{0}/P2File/{1}", uriScheme, xmlFileName);
+					uri = String.Format("{0}/P2File/{1}", uriHost, xmlFileName);
 				}
 
 				String	xfrDestBin = m_destBin.Replace('\\', '/');
-				destUri = String.Format("{0}/explodedFile/{1}/{2}", uriScheme, xfrDestBin, userAssetName);
+				destUri = String.Format("{0}/explodedFile/{1}/{2}", uriHost, xfrDestBin, userAssetName);
 				
 				String assetUri = "edl/cmf//" + "local/" + xfrDestBin + "/" + userAssetName;
 				if (m_incrementMovieName)
@@ -287,11 +287,11 @@ namespace P2Import2
 					{
 						String newAssetName = String.Empty;
 						GenerateUniqueName(assetUri, out newAssetName);
-						destUri = String.Format("{0}/explodedFile/{1}/{2}", uriScheme, xfrDestBin, newAssetName);
+						destUri = String.Format("{0}/explodedFile/{1}/{2}", uriHost, xfrDestBin, newAssetName);
 						LogMessage(EntryPtMsgType.enumLMT_Warning, String.Format("P2Import: Clip {0}/{1} already exists. Rename to: {2}/{3}.", xfrDestBin, userAssetName, xfrDestBin, newAssetName));
                     }
                 }
-                object o = TransferState.PENDING_STATE;
+                object xfrState = TransferState.PENDING_STATE;
 				int item;
 
 				try
@@ -310,13 +310,13 @@ namespace P2Import2
 				
 				bool done = false;
 				int	 getStateExCount = 0;
-				bool timeOutMessagePrinted = false;
+				bool transferringMessagePrinted = false;
 				while (!done && !m_stopImportMonitorFlag)
 				{
 					Thread.Sleep(5000);
 					try
 					{
-						m_iXfrQueue.GetXfrItemProperty(item, "state", out o);
+						m_iXfrQueue.GetXfrItemProperty(item, "state", out xfrState);
 					}
 					catch (Exception)
 					{
@@ -331,16 +331,16 @@ namespace P2Import2
 					}
 
 					getStateExCount = 0;
-					switch ((TransferState)o)
+					switch ((TransferState)xfrState)
 					{
 						case TransferState.PENDING_STATE:
 							LogMessage(EntryPtMsgType.enumLMT_Commentary, "QueueImportRequest(): xfr is pending.");
 							break;
 						case TransferState.TRANSFERRING_STATE:
-							if (!timeOutMessagePrinted)
+							if (!transferringMessagePrinted)
 							{
 								LogMessage(EntryPtMsgType.enumLMT_Commentary, "QueueImportRequest(): xfr is transferring.");
-								timeOutMessagePrinted = true;
+								transferringMessagePrinted = true;
 							}						
 							break;
 						case TransferState.DONE_STATE:
@@ -372,7 +372,7 @@ namespace P2Import2
 					}
 				}
 
-				if (((TransferState)o == TransferState.ERROR_STATE) || ((TransferState)o == TransferState.ABORTED_STATE))
+				if (((TransferState)xfrState == TransferState.ERROR_STATE) || ((TransferState)xfrState == TransferState.ABORTED_STATE))
 				{
 					LogMessage(EntryPtMsgType.enumLMT_Error, String.Format("Transfer from {0} to {1} failed.", uri, destUri)); 					
 					RenameToFailed(xmlFileName, xmlFileName + ".failed");
